@@ -121,7 +121,7 @@ namespace ScreenBlur
             var mouseLeft = !Preview;
             // The user button can be hidden only outside preview and under the licence/OS
             // condition. It also needs the HideUserButton.txt marker file.
-            mouseLeft = mouseLeft && (Sett.Licensed || Program.Set.DisableLockOnUse && OS.OSVersion >= OSVer.Seven);
+            mouseLeft = mouseLeft && (Sett.Licensed || Program.Set.DisableLockOnUse && OS.OSVersion >= OS.Version.Seven);
             HideUserButton = mouseLeft && File.Exists(Sett.File("HideUserButton.txt", false));
             btnUser.Visible = !HideUserButton;
             if (Preview && !HideUserButton)
@@ -500,7 +500,7 @@ namespace ScreenBlur
                 // length 100 at (500,400) gives (400,300,200,200).
                 MouseSwipeRect = new Rectangle(mp.X - swipe, mp.Y - swipe, swipeX2, swipeX2);
             }
-            if (Program.Set.UnlockOnSwipeType == SwipeType.everywhere)
+            if (Program.Set.UnlockOnSwipeType == SwipeType.anywhere)
             {
                 setStart();
                 return;
@@ -567,7 +567,7 @@ namespace ScreenBlur
                 }
                 CloseNow();
             }
-            if (Program.Set.UnlockOnSwipeType == SwipeType.everywhere)
+            if (Program.Set.UnlockOnSwipeType == SwipeType.anywhere)
             {
                 unlock();
                 return;
@@ -1255,7 +1255,7 @@ namespace ScreenBlur
                 {
                     // After switching the monitor off, its state is read back each tick. Before
                     // Vista it is inferred from user activity instead.
-                    MonitorIsOn = OS.OSVersion < OSVer.Vista ? !UserIdle : ScreenWork.IsMonitorOn;
+                    MonitorIsOn = OS.OSVersion < OS.Version.Vista ? !UserIdle : ScreenWork.IsMonitorOn;
                 }
             }
         }

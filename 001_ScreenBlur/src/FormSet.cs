@@ -374,7 +374,7 @@ namespace ScreenBlur {
     private void FormSet_FormClosed(object sender, FormClosedEventArgs e) {
       switch (DialogResult) {
         case DialogResult.Yes: { this.Hide(); Program.Lock.ShowDelayed(LockReason.demand); } break; // Yes to Lock
-        case DialogResult.No: Program.Quit(); break; // No to Quit
+        case DialogResult.No: Program.Quit(true); break; // No to Quit
       }
     }
 

@@ -205,7 +205,7 @@ namespace ScreenBlur {
 
         }
 
-        internal void ShowDelayed(LockReason r, bool quit = false)
+        internal void ShowDelayed(LockReason r = LockReason.demand, bool quit = false)
         { ShowDelayed(r, TimeSpan.Zero, quit); }
 
         /// <summary>

@@ -13,7 +13,7 @@ public static class WordSplitter
     {
         StringBuilder sb = new StringBuilder();
 
-        int length = value.Trim().Length;
+        int length = (value = value.TrimStart()).TrimEnd().Length;
 
         // Text ending in a newline is split at every non-letter, so "ab, cd\r\n" gives "ab" and
         // "cd"; adjacent separators add nothing.
@@ -69,7 +69,7 @@ public static class WordSplitter
     {
         StringBuilder sb = new StringBuilder();
 
-        int length = value.Trim().Length;
+        int length = (value = value.TrimStart()).TrimEnd().Length;
 
         // The leading separator yields an empty first part: "\a\b" gives "", "a", "b".
         if (value.StartsWith(Path.DirectorySeparatorChar.ToString()))
