@@ -18,7 +18,7 @@ namespace IDS
         /// <summary>
         /// The system volume, with no separator after it ("C:" on Windows, empty here).
         /// </summary>
-        public static readonly String VS = (Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.Windows)) ?? Empty).TrimEnd('\\', '/');
+        public static readonly String VS = Environment.GetFolderPath(Environment.SpecialFolder.Windows) is String w && w.Length > 0 ? Path.GetPathRoot(w).TrimEnd('\\', '/') : Empty;
 
         public static Boolean IsEmpty(String s) => String.IsNullOrEmpty(s);
 

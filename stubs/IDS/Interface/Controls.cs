@@ -173,7 +173,8 @@ namespace IDS.Interface
 
         /// <summary>
         /// Styles the grid and gives it its rows, whose values the updater sets; with move, a drag
-        /// where there is no cell moves the window.
+        /// where there is no cell moves the window. A container is the panel the grid pops up in:
+        /// it is sized to the grid and hidden until the program shows it.
         /// </summary>
         public static void Add(DataGridView grid, Boolean move = false, Boolean canSort = false, Int32 rows = 0, MethodInvoker updater = null,
         Control container = null, Boolean readOnly = false, Int32 modifyPadding = -1)
@@ -198,13 +199,41 @@ namespace IDS.Interface
                 grid.Rows.Add(rows);
             }
             updater?.Invoke();
+            FitColumns(grid);
             if (container != null)
             {
                 UpdateSize(container, grid);
+                container.Visible = false;
             }
             if (move)
             {
                 UI.SetMoveForm(grid, () => grid.HitTest(grid.PointToClient(Control.MousePosition).X, grid.PointToClient(Control.MousePosition).Y).Type == DataGridViewHitTestType.None);
+            }
+        }
+
+        /// <summary>
+        /// Columns sized to their cells take that width, and a filling column the rest.
+        /// </summary>
+        static void FitColumns(DataGridView grid)
+        {
+            DataGridViewColumn fill = null;
+            Int32 used = 0;
+            foreach (DataGridViewColumn c in grid.Columns)
+            {
+                if (c.AutoSizeMode == DataGridViewAutoSizeColumnMode.Fill)
+                {
+                    fill = c;
+                }
+                else if (c.Visible)
+                {
+                    used += c.Width = c.AutoSizeMode != DataGridViewAutoSizeColumnMode.AllCells ? c.Width :
+                    grid.Rows.Cast<DataGridViewRow>().Select(r => TextRenderer.MeasureText(Convert.ToString(r.Cells[c.Index].Value), grid.Font).Width + 16).Concat(new[] { c.MinimumWidth }).Max();
+                }
+            }
+            if (fill != null)
+            {
+                fill.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+                fill.Width = Math.Max(fill.MinimumWidth, grid.ClientSize.Width - used - SystemInformation.VerticalScrollBarWidth);
             }
         }
 
