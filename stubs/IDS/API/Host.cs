@@ -206,11 +206,19 @@ namespace IDS.API
 
         public static String GetWindowTitle(IntPtr h) => Control.FromHandle(h)?.Text ?? Str.Empty;
 
+        /// <summary>
+        /// Brings a window of this program forward; a menu takes the keyboard as it shows.
+        /// </summary>
         public static void SetForeWindow(IntPtr h)
         {
-            if (Control.FromHandle(h) is Form f)
+            Control c = Control.FromHandle(h);
+            if (c is Form f)
             {
                 f.Activate();
+            }
+            else
+            {
+                c?.BeginInvoke(new Action(() => X11.Focus(h)));
             }
         }
 

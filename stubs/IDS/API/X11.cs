@@ -23,6 +23,7 @@ namespace IDS.API
         [DllImport(Lib)] internal static extern IntPtr XSetErrorHandler(ErrorHandler handler);
         [DllImport(Lib, EntryPoint = "XSetErrorHandler")] internal static extern IntPtr XRestoreErrorHandler(IntPtr handler);
         [DllImport(Lib)] static extern Int32 XQueryKeymap(IntPtr display, Byte[] keys);
+        [DllImport(Lib)] static extern Int32 XSetInputFocus(IntPtr display, IntPtr window, Int32 revertTo, IntPtr time);
         [DllImport(Xss)] static extern IntPtr XScreenSaverAllocInfo();
         [DllImport(Xss)] static extern Int32 XScreenSaverQueryInfo(IntPtr display, IntPtr drawable, IntPtr info);
 
@@ -82,6 +83,18 @@ namespace IDS.API
                 {
                     return 0;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Gives the keyboard to a window of this program.
+        /// </summary>
+        internal static void Focus(IntPtr window)
+        {
+            if (Display != IntPtr.Zero)
+            {
+                XSetInputFocus(Display, window, 2, IntPtr.Zero);
+                XSync(Display, false);
             }
         }
 

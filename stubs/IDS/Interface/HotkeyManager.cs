@@ -44,7 +44,7 @@ namespace IDS.Interface
 
         void Fire(Int32 i)
         {
-            if (Setup < 0 && (DateTime.Now - LastFired[i]).TotalMilliseconds >= RetriggerMs[i] && i < Handlers.Length)
+            if ((DateTime.Now - LastFired[i]).TotalMilliseconds >= RetriggerMs[i] && i < Handlers.Length)
             {
                 LastFired[i] = DateTime.Now;
                 Handlers[i]?.Invoke(Hotkeys[i], EventArgs.Empty);

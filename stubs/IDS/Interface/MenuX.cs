@@ -80,6 +80,17 @@ namespace IDS.Interface
 
         void AddItems(String[] items) => AddItems(Array.ConvertAll(items, s => s == null ? null : NewItem(s)));
 
+        /// <summary>
+        /// A key typed while the menu shows reaches the menu's KeyPress handlers first; on this
+        /// display a menu sees typed keys only as mnemonics.
+        /// </summary>
+        protected override Boolean ProcessMnemonic(Char charCode)
+        {
+            KeyPressEventArgs e = new KeyPressEventArgs(charCode);
+            OnKeyPress(e);
+            return e.Handled || base.ProcessMnemonic(charCode);
+        }
+
         protected override void OnOpening(System.ComponentModel.CancelEventArgs e)
         {
             Updater?.Invoke();
