@@ -151,6 +151,7 @@ namespace IDS
                 rem();
                 up();
                 IPC.Stop();
+                UI.DisposeNIcon();
                 try
                 {
                     System.IO.File.Delete(pidFile);

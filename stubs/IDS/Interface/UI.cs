@@ -34,6 +34,12 @@ namespace IDS.Interface
             NIcon.Visible = icon != null && show;
         }
 
+        internal static void DisposeNIcon()
+        {
+            Icon?.Dispose();
+            Icon = null;
+        }
+
         public static Int32 ScreenCount => Screen.AllScreens.Length;
 
         public static Single PrimaryScreenScalingFactor => ScreenWork.GetScreenScalingFactor(Screen.PrimaryScreen.Bounds.Location);
