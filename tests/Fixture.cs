@@ -86,6 +86,12 @@ namespace Tests
             return until();
         }
 
+        /// <summary>
+        /// A click on the menu's item, as the menu reports it.
+        /// </summary>
+        internal static void Click(ToolStrip menu, int index) =>
+            typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(menu.Items[index]) });
+
         internal static void Press(string keys) => Process.Start("xdotool", keys).WaitForExit();
 
         internal static void CloseForms<T>() where T : Form

@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using IDS.API;
+using IDS.Interface;
+using ScreenBlur;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Hotkeys and idle time on the display, and what the program does with them.
+    /// </summary>
+    public class HostTests
+    {
+        public HostTests() => Fixture.Init();
+
+        [Fact]
+        public void A_registered_hotkey_fires_when_pressed_and_a_taken_combination_is_refused()
+        {
+            Hotkey h = new Hotkey(0) { Ctrl = true, Alt = true, KeyCode = Keys.K };
+            Hotkey taken = new Hotkey(0) { Ctrl = true, Alt = true, KeyCode = Keys.K };
+            int fired = 0;
+            h.HotkeyPressed += (s, e) => fired++;
+            try
+            {
+                Assert.True(h.Register());
+                Assert.False(taken.Register());
+                Fixture.Press("key ctrl+alt+k");
+                Fixture.Pump(() => fired > 0);
+                Assert.Equal(1, fired);
+            }
+            finally
+            {
+                h.Unregister();
+            }
+        }
+
+        [Fact]
+        public void The_idle_tick_locks_once_the_idle_time_passes_the_setting()
+        {
+            Program.Set.Users = new UsersManager();
+            using (new Answers("pass", "pass"))
+            {
+                Assert.True(Program.Set.Users.SetAdminPass());
+            }
+            Program.Set.LockOnIdle = Program.Set.LockOnMovie = true;
+            Program.Set.LockOnIdleAfter = 1;
+            Fixture.Press("mousemove_relative 1 1");
+            LockReason? shown = null;
+            using (new Answers(f =>
+            {
+                if (f is FormBlur b)
+                {
+                    shown = b.Reason;
+                    b.CloseNow();
+                }
+                return f is FormBlur;
+            }))
+            {
+                Fixture.Call(typeof(Program), null, "TimerOnIdle_Tick", null, EventArgs.Empty);
+                Assert.Null(shown);
+                Program.Set.LockOnIdleAfter = 0;
+                Fixture.Call(typeof(Program), null, "TimerOnIdle_Tick", null, EventArgs.Empty);
+            }
+            Assert.Equal(LockReason.idle, shown);
+            Assert.False(Program.Lock.Locked);
+        }
+
+        [Fact]
+        public void The_OSD_steps_the_pause_10_20_30_minutes_and_back_to_enabled()
+        {
+            Program.LockOnIdleEnabled = true;
+            using (FormOSD osd = new FormOSD(1300))
+            {
+                Assert.Equal((10, false), (Fixture.Field<int>(osd, "EnableAfter"), Program.LockOnIdleEnabled));
+                osd.SwitchLockOnIdle();
+                osd.SwitchLockOnIdle();
+                Assert.Equal((30, false), (Fixture.Field<int>(osd, "EnableAfter"), Program.LockOnIdleEnabled));
+                osd.SwitchLockOnIdle();
+                Assert.Equal((0, true), (Fixture.Field<int>(osd, "EnableAfter"), Program.LockOnIdleEnabled));
+            }
+        }
+    }
+}
