@@ -81,5 +81,22 @@ namespace Tests
                 Assert.Equal((0, true), (Fixture.Field<int>(osd, "EnableAfter"), Program.LockOnIdleEnabled));
             }
         }
+
+        [Fact]
+        public void Dim_on_idle_fades_in_when_idle_and_out_on_a_mouse_move()
+        {
+            Program.Set.LockOnIdle = false;
+            Program.Set.DimOnIdleAfter = 1;
+            Program.Set.DimOnIdlePercent = 60;
+            System.Reflection.FieldInfo black = typeof(Program).GetField("BlackForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            black.SetValue(null, new FormBlack());
+            System.Threading.Thread.Sleep(1500);
+            Fixture.Call(typeof(Program), null, "TimerOnIdle_Tick", null, EventArgs.Empty);
+            FormDim dim = (FormDim)Forms.Get(typeof(FormDim));
+            Assert.NotNull(dim);
+            Assert.True(Fixture.Pump(() => dim.Opacity >= 0.6));
+            Fixture.Press("mousemove_relative 20 20");
+            Assert.True(Fixture.Pump(() => !Forms.IsOpen(typeof(FormDim))));
+        }
     }
 }

@@ -56,7 +56,6 @@ AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
 AutoScaleMode = AutoScaleMode.Font;
 BackColor = System.Drawing.Color.Black;
 ClientSize = new System.Drawing.Size(338, 375);
-Enabled = false;
 ForeColor = System.Drawing.Color.White;
 FormBorderStyle = FormBorderStyle.None;
 Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
