@@ -78,20 +78,20 @@ namespace ScreenBlur {
         if (Sett.IsStoreApp) {
           Interface.MenuX.Init(ref MenuSet, this, btnProtectSet, btnAskPassToQuit, btnEnableLogs,
                                Interface.MenuX.Sep,
-                               btnAbout);
+                               btnUI, btnAbout);
         }
         else {
           Interface.MenuX.Init(ref MenuSet, this, btnStartOnLogin,
                                Interface.MenuX.Sep,
                                btnProtectSet, btnAskPassToQuit, btnEnableLogs,
                                Interface.MenuX.Sep,
-                               btnAbout);
+                               btnUI, btnAbout);
         }
       }
       else {
         Interface.MenuX.Init(ref MenuSet, this, btnStartOnLogin,
                              Interface.MenuX.Sep,
-                             btnAbout);
+                             btnUI, btnAbout);
       }
 
       #endregion
