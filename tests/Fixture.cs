@@ -55,6 +55,18 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Sets the admin password through the password dialogs, as the settings window does.
+        /// </summary>
+        internal static void SetAdmin(string pass)
+        {
+            Program.Set.Users = new UsersManager();
+            using (new Answers(pass, pass))
+            {
+                Assert.True(Program.Set.Users.SetAdminPass());
+            }
+        }
+
         internal static void Delete(params string[] paths)
         {
             foreach (string p in paths)

@@ -39,11 +39,7 @@ namespace Tests
         [Fact]
         public void The_idle_tick_locks_once_the_idle_time_passes_the_setting()
         {
-            Program.Set.Users = new UsersManager();
-            using (new Answers("pass", "pass"))
-            {
-                Assert.True(Program.Set.Users.SetAdminPass());
-            }
+            Fixture.SetAdmin("pass");
             Program.Set.LockOnIdle = Program.Set.LockOnMovie = true;
             Program.Set.LockOnIdleAfter = 1;
             Fixture.Press("mousemove_relative 1 1");
