@@ -51,6 +51,7 @@ namespace Tests
             {
                 Ready = true;
                 Program.HK = new HotkeyManager(true, HotkeyNames);
+                Program.TimerOnResume = new Timer();
                 MenuX.InitSlim(ref Program.MenuQuick, null, null, new ToolStripMenuItem[0]);
             }
         }

@@ -125,6 +125,23 @@ namespace Tests
         }
 
         [Fact]
+        public void A_resume_locks_where_lock_on_resume_is_set()
+        {
+            Fixture.SetAdmin("pass");
+            Program.Set.LockOnResume = true;
+            LockReason? reason = null;
+            using (new Answers(Watch(DateTime.Now, b =>
+            {
+                reason = b.Reason;
+                b.CloseNow();
+            })))
+            {
+                Fixture.Call(typeof(Program), null, "TimerOnResume_Tick", null, EventArgs.Empty);
+            }
+            Assert.Equal(LockReason.resume, reason);
+        }
+
+        [Fact]
         public void The_blackout_shows_on_demand_and_a_click_hides_it()
         {
             FormBlack black = new FormBlack();

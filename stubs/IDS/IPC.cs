@@ -50,8 +50,8 @@ namespace IDS
         {
             Handler = handler;
             Sync = new Control();
-            Sync.CreateControl();
-            IntPtr h = Sync.Handle;
+            // The handle is made here, so that the watcher's events come back to this thread.
+            _ = Sync.Handle;
             AddWatcher(Folder, false);
             AddWatcher(Sett.DataPath, true);
         }
