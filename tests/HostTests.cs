@@ -16,23 +16,25 @@ namespace Tests
         public HostTests() => Fixture.Init();
 
         [Fact]
-        public void A_registered_hotkey_fires_when_pressed_and_a_taken_combination_is_refused()
+        public void A_hotkey_set_as_the_settings_grid_sets_it_fires_when_pressed_and_a_taken_one_is_refused()
         {
-            Hotkey h = new Hotkey(0) { Ctrl = true, Alt = true, KeyCode = Keys.K };
-            Hotkey taken = new Hotkey(0) { Ctrl = true, Alt = true, KeyCode = Keys.K };
+            HotkeyManager hk = Program.HK;
             int fired = 0;
-            h.HotkeyPressed += (s, e) => fired++;
+            EventHandler count = (s, e) => fired++;
+            hk.AddEvents(new EventHandler[] { null, null, count, null, null, null, null, null });
             try
             {
-                Assert.True(h.Register());
-                Assert.False(taken.Register());
+                Assert.True(hk.Register(2, true, false, true, false, Keys.K));
+                Assert.False(hk.Register(3, true, false, true, false, Keys.K));
+                Assert.Equal("Ctrl + Alt + K", hk.Status(2, true));
                 Fixture.Press("key ctrl+alt+k");
                 Fixture.Pump(() => fired > 0);
                 Assert.Equal(1, fired);
             }
             finally
             {
-                h.Unregister();
+                hk.Reset(2);
+                hk.Reset(3);
             }
         }
 
