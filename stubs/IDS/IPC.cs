@@ -199,8 +199,9 @@ namespace IDS
         /// </summary>
         public static Boolean Is(FileSystemEventArgs e, String msg, out String value, Boolean pid = false, Boolean trim = false)
         {
-            value = Is(e, msg) ? (pid ? MsgPid.ToString() : trim ? MsgText.Trim() : MsgText) : Str.Empty;
-            return Is(e, msg);
+            Boolean found = Is(e, msg);
+            value = found ? (pid ? MsgPid.ToString() : trim ? MsgText.Trim() : MsgText) : Str.Empty;
+            return found;
         }
 
         /// <summary>
