@@ -122,7 +122,8 @@ namespace Tests
         [Fact]
         public void Windows_to_close_are_read_in_groups_and_written_back_with_the_ones_added()
         {
-            File.WriteAllText(Program.CloseWindowsFile, "taskmgr.exe\nCreate New Task\n\nnotepad.exe\n\ncalc.exe\nCalc\nOther\n");
+            // The last group, the whole of a process that has titles, adds no empty title.
+            File.WriteAllText(Program.CloseWindowsFile, "taskmgr.exe\nCreate New Task\n\nnotepad.exe\n\ncalc.exe\nCalc\nOther\n\ntaskmgr.exe\n");
             Assert.True(Program.Set.ReadWindowsToClose(false));
             Assert.Equal(new[] { "taskmgr.exe|Create New Task", "notepad.exe", "calc.exe|Calc|Other" },
                 Program.Set.WindowsToClose.Select(l => string.Join("|", l)));

@@ -42,8 +42,9 @@ namespace Tests
         public void The_idle_tick_locks_once_the_idle_time_passes_the_setting()
         {
             Fixture.SetAdmin("pass");
-            Program.Set.LockOnIdle = Program.Set.LockOnMovie = true;
-            Program.Set.LockOnIdleAfter = 1;
+            Program.Set.LockOnMovie = true;
+            Program.Set.DimOnIdleAfter = 600;
+            Program.Set.LockOnIdleAfter = 0;
             Fixture.Press("mousemove_relative 1 1");
             LockReason? shown = null;
             using (new Answers(f =>
@@ -56,6 +57,11 @@ namespace Tests
                 return f is FormBlur;
             }))
             {
+                // Lock when idle is off and dim on idle is on: no lock, however long the idle.
+                Fixture.Call(typeof(Program), null, "TimerOnIdle_Tick", null, EventArgs.Empty);
+                Assert.Null(shown);
+                Program.Set.LockOnIdle = true;
+                Program.Set.LockOnIdleAfter = 1;
                 Fixture.Call(typeof(Program), null, "TimerOnIdle_Tick", null, EventArgs.Empty);
                 Assert.Null(shown);
                 Program.Set.LockOnIdleAfter = 0;
@@ -63,6 +69,15 @@ namespace Tests
             }
             Assert.Equal(LockReason.idle, shown);
             Assert.False(Program.Lock.Locked);
+        }
+
+        [Fact]
+        public void The_Explorer_hotkey_writes_no_lock_file_when_Explorer_was_not_closed()
+        {
+            Program.Set.Users = new UsersManager();
+            Fixture.Delete(Program.LockFile);
+            Fixture.Call(typeof(Program), null, "HK_Exp", null, EventArgs.Empty);
+            Assert.False(System.IO.File.Exists(Program.LockFile));
         }
 
         [Fact]

@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -64,6 +66,25 @@ namespace Tests
             Assert.True(lockFile);
             Assert.InRange((DateTime.Now - start).TotalSeconds, 2, 10);
             Assert.False(File.Exists(Program.LockFile));
+        }
+
+        [Fact]
+        public void A_lock_screen_image_that_fails_to_load_is_not_handed_out_disposed()
+        {
+            string front = Program.FrontImPath + "Test.png", back = Program.BgImPath + "Test.png";
+            using (Bitmap b = new Bitmap(2, 2))
+            {
+                b.Save(front, ImageFormat.Png);
+                b.Save(back, ImageFormat.Png);
+            }
+            Program.Set.SelectedFrontIm = Program.Set.SelectedBackIm = "Test.png";
+            Assert.NotNull(Program.GetFrontIm(true, true));
+            Assert.NotNull(Program.GetBackIm(true, true));
+            File.WriteAllText(front, "not an image");
+            File.WriteAllText(back, "not an image");
+            Assert.Null(Program.GetFrontIm(true, true));
+            Assert.Null(Program.GetBackIm(true, true));
+            Fixture.Delete(front, back);
         }
 
         [Fact]

@@ -299,15 +299,25 @@ bool ReadLog(int index)
       }
    }
 
-   gridLogs.FirstDisplayedScrollingRowIndex = 
-      gridLogs.Rows.GetLastRow(DataGridViewElementStates.None);
+   // An empty log has no rows to scroll to.
+   if (read)
+      {
+      gridLogs.FirstDisplayedScrollingRowIndex = 
+         gridLogs.Rows.GetLastRow(DataGridViewElementStates.None);
 
-   gridLogs.Rows[0].Selected = false;
+      gridLogs.Rows[0].Selected = false;
+      }
    }
    catch(Exception ex)
         {UI.Say(ex.Message);}
 
    gridLogs.ResumeLayout();
+
+   // A failed read shows the current log again, so the grid matches the index.
+   if (!read && LogIndex > -1 && index != LogIndex)
+
+      ReadLog(LogIndex);
+
    return read;
 }
 

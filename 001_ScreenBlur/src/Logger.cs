@@ -94,9 +94,9 @@ namespace ScreenBlur {
             string f = string.Format("{0}{1}{2:00}{3:00}.dat", Program.LogsPath, d.Year - 2000, d.Month, d.Day);
             bool hasUser = Str.NotEmpty(text);
             using (BinaryWriter w = Data.BW) {
-                double time = d.TimeOfDay.TotalMinutes;
-                // Minute of day, negated when a user name follows: 90.5 minutes becomes -90 after
-                // rounding. Minute 0 is stored as -1 because -0 cannot be told apart.
+                double time = Math.Round(d.TimeOfDay.TotalMinutes);
+                // Minute of day, rounded, then negated when a user name follows: 90.5 minutes
+                // becomes -90. Minute 0 is stored as -1 because -0 cannot be told apart.
                 w.Write(Convert.ToInt16(hasUser ? time == 0 ? -1 : time * -1 : time));
                 w.Write(Convert.ToByte(id));
                 if (hasUser) {
@@ -126,7 +126,7 @@ namespace ScreenBlur {
                 switch (id) {
                     case 0: r.DefaultCellStyle = Grid.GrayTextStyle; break;
                     case 1: r.DefaultCellStyle = Grid.GrayTextStyle; break;
-                    case 2: r.DefaultCellStyle = Grid.GreenTextStyle; break;
+                    case 2: r.DefaultCellStyle = Grid.GrayTextStyle; break;
                     case 5: r.DefaultCellStyle = Grid.RedTextStyle; break;
                     case 6: r.DefaultCellStyle = Grid.RedTextStyle; break;
                     case 7: r.DefaultCellStyle = Grid.RedTextStyle; break;

@@ -676,10 +676,13 @@ namespace ScreenBlur
                 }
                 else
                 {
-                    // An empty lock file is written so a restart knows Explorer was closed and
-                    // shows a restart lock.
+                    // Once Explorer is closed, an empty lock file is written so a restart knows
+                    // it was closed and shows a restart lock.
                     CloseFileExplorer();
-                    WriteLockFile(DateTime.MinValue);
+                    if (FileExplorerClosed)
+                    {
+                        WriteLockFile(DateTime.MinValue);
+                    }
                 }
             }
         }
@@ -988,8 +991,8 @@ namespace ScreenBlur
                     if (LockOnIdleEnabled)
                     {
                         // LockOnIdleAfter is in minutes and DimOnIdleAfter in seconds: 5 minutes
-                        // is 300000 ms, a dim value of 30 is 30000 ms.
-                        if (idleMilliseconds > Set.LockOnIdleAfter * 60 * 1000 && (Set.LockOnMovie || !MovieRuns()))
+                        // is 300000 ms, a dim value of 30 is 30000 ms. Dimming alone never locks.
+                        if (Set.LockOnIdle && idleMilliseconds > Set.LockOnIdleAfter * 60 * 1000 && (Set.LockOnMovie || !MovieRuns()))
                         {
                             Lock.Show(LockReason.idle);
                         }
@@ -1232,9 +1235,10 @@ namespace ScreenBlur
             }
             catch (Exception ex)
             {
-                // After a failure the image is disposed but the field keeps it, so callers may get
-                // a disposed bitmap.
+                // After a failure the image is disposed and the field cleared, so callers get no
+                // disposed bitmap.
                 FrontIm?.Dispose();
+                FrontIm = null;
                 UI.Say(silent, ex, true);
             }
             return FrontIm;
@@ -1264,6 +1268,7 @@ namespace ScreenBlur
             catch (Exception ex)
             {
                 BackIm?.Dispose();
+                BackIm = null;
                 UI.Say(silent, ex, true);
             }
             return BackIm;
@@ -1285,13 +1290,15 @@ namespace ScreenBlur
                         if (cs.Height > s.Bounds.Height - 2 && cs.Width > s.Bounds.Width - 2)
                         {
                             // It counts as a movie only when the screen picture changed since the
-                            // last check; the new picture is kept for the next one.
+                            // last check; the new picture is kept for the next one, and a matching
+                            // one is disposed.
                             if (ScreenWork.GetDesktopBitmap(s.Bounds, out Bitmap b) && !ScreenWork.BitmapsMatch(ScreenBitmap, b))
                             {
                                 ScreenBitmap?.Dispose();
                                 ScreenBitmap = b;
                                 return true;
                             }
+                            b?.Dispose();
                         }
                     }
                 }

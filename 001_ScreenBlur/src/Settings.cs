@@ -337,9 +337,9 @@ namespace ScreenBlur
             if ( pIndex > -1 )
             {
                 // Titles are not added to a name-only entry, so it keeps covering the whole
-                // process. The duplicate check starts at index 1 so the process name is not
-                // compared as a title.
-                if ( WindowsToClose[ pIndex ].Count > 1 && !Program.ListContains( WindowsToClose[ pIndex ], windowTitle, 1 ) )
+                // process, and an empty title is not added to an entry with titles. The duplicate
+                // check starts at index 1 so the process name is not compared as a title.
+                if ( windowTitle != Str.Empty && WindowsToClose[ pIndex ].Count > 1 && !Program.ListContains( WindowsToClose[ pIndex ], windowTitle, 1 ) )
                 {
                     WindowsToClose[ pIndex ].Add( windowTitle );
                     if ( registerChange )

@@ -51,7 +51,7 @@ namespace ScreenBlur
 					}
 					else
 					{ // Name and pass (with space).
-						list.Add(new Guest { Name = nameAndPass[0], Pass = ln[i].Substring(ln[i].IndexOf(Str.SP) + 1) });
+						list.Add(new Guest { Name = nameAndPass[0], Pass = guest.Substring(guest.IndexOf(Str.SP) + 1) });
 					}
 				}
 			}
@@ -414,7 +414,7 @@ namespace ScreenBlur
 					}
 				}
 			}
-			catch (IndexOutOfRangeException) { }
+			catch (ArgumentOutOfRangeException) { }
 		}
 
 		public void ReadGuestDisableAt(string name)
@@ -435,7 +435,7 @@ namespace ScreenBlur
 					}
 				}
 			}
-			catch (IndexOutOfRangeException) { }
+			catch (ArgumentOutOfRangeException) { }
 		}
 
 		private string GetTimeStr(DateTime dt)
@@ -550,7 +550,7 @@ namespace ScreenBlur
 					}
 				}
 			}
-			catch (IndexOutOfRangeException) { } // This occurs if all items are removed from lists.
+			catch (ArgumentOutOfRangeException) { } // This occurs if all items are removed from lists.
 		}
 
 		public void Read()
