@@ -1235,11 +1235,11 @@ namespace ScreenBlur
             }
             catch (Exception ex)
             {
-                // After a failure the image is disposed and the field cleared, so callers get no
-                // disposed bitmap.
+                // After the failure is shown the image is disposed and the field cleared, so
+                // neither the shown lock screen nor the callers get a disposed bitmap.
+                UI.Say(silent, ex, true);
                 FrontIm?.Dispose();
                 FrontIm = null;
-                UI.Say(silent, ex, true);
             }
             return FrontIm;
         }
@@ -1267,9 +1267,9 @@ namespace ScreenBlur
             }
             catch (Exception ex)
             {
+                UI.Say(silent, ex, true);
                 BackIm?.Dispose();
                 BackIm = null;
-                UI.Say(silent, ex, true);
             }
             return BackIm;
         }
