@@ -15,82 +15,56 @@ using IDS.Threads;
 using IDS.Translate;
 namespace ScreenBlur
 {
-    // Token: 0x02000006 RID: 6
     internal class FormBlur : Form
     {
-        // Token: 0x04000024 RID: 36
         internal readonly LockReason Reason = LockReason.preview;
 
-        // Token: 0x04000025 RID: 37
         private readonly bool Preview;
 
-        // Token: 0x04000026 RID: 38
         private readonly bool HideUserButton;
 
-        // Token: 0x04000027 RID: 39
         private readonly DateTime LockTime = DateTime.Now;
 
-        // Token: 0x04000028 RID: 40
         private readonly string SUPP;
 
-        // Token: 0x04000029 RID: 41
         private readonly string FILES;
 
-        // Token: 0x0400002A RID: 42
         private readonly string FILTER;
 
-        // Token: 0x0400002B RID: 43
         private readonly string SELECT;
 
-        // Token: 0x0400002C RID: 44
         private readonly string CAPS;
 
-        // Token: 0x0400002D RID: 45
         private readonly string PREVIEW;
 
-        // Token: 0x0400002E RID: 46
         private readonly StringBuilder Pass = new StringBuilder();
 
-        // Token: 0x0400002F RID: 47
         private readonly MenuX MenuAction;
 
-        // Token: 0x04000030 RID: 48
         private bool AutoUnlock;
 
-        // Token: 0x04000031 RID: 49
         private bool CursorVisible = true;
 
-        // Token: 0x04000032 RID: 50
         private bool DialogVisible;
 
-        // Token: 0x04000033 RID: 51
         private bool Locked = true;
 
-        // Token: 0x04000034 RID: 52
         private bool MonitorIsOn = true;
 
-        // Token: 0x04000035 RID: 53
         private bool UserIdle;
 
-        // Token: 0x04000036 RID: 54
         private bool Deactivated;
 
-        // Token: 0x04000037 RID: 55
         private Point MousePos = new Point(0, 0);
 
-        // Token: 0x04000038 RID: 56
         private Rectangle MouseSwipeRect = Rectangle.Empty;
 
-        // Token: 0x04000039 RID: 57
         private TimeSpan ExtraSpan = new TimeSpan(0, 1, 1);
 
-        // Token: 0x0400003A RID: 58
         private TimeSpan UnlockSpan;
 
-        // Token: 0x0400003B RID: 59
         private MenuX MenuUnlock;
 
-        // Token: 0x06000031 RID: 49 RVA: 0x0000406C File Offset: 0x0000226C
         protected override CreateParams CreateParams
         {
             [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
@@ -104,7 +78,6 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x06000032 RID: 50 RVA: 0x00004094 File Offset: 0x00002294
         internal FormBlur(LockReason reason)
         {
             InitializeComponent();
@@ -199,22 +172,18 @@ namespace ScreenBlur
             UpdateLocations();
         }
 
-        // Token: 0x06000036 RID: 54 RVA: 0x00004535 File Offset: 0x00002735
         private bool CanCustomize => Preview && (Sett.Licensed || Program.Set.DisableLockOnUse);
 
-        // Token: 0x06000042 RID: 66 RVA: 0x00004A50 File Offset: 0x00002C50
         private void FormBlur_MouseMove(object sender, MouseEventArgs e)
         {
             ShowCursor(false);
         }
 
-        // Token: 0x06000043 RID: 67 RVA: 0x00004A5C File Offset: 0x00002C5C
         private void BtnUser_MouseMove(object sender, MouseEventArgs e)
         {
             ShowCursor(true);
         }
 
-        // Token: 0x06000044 RID: 68 RVA: 0x00004A68 File Offset: 0x00002C68
         private void BtnUser_Click(object sender, EventArgs e)
         {
             pboxIM.Focus();
@@ -227,7 +196,6 @@ namespace ScreenBlur
             MenuAction.ShowOnBottomRight(btnUser);
         }
 
-        // Token: 0x06000045 RID: 69 RVA: 0x00004A84 File Offset: 0x00002C84
         private void MenuAction_Opening(object sender, CancelEventArgs e)
         {
             MenuX.SetPadding(MenuAction);
@@ -246,14 +214,12 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x06000046 RID: 70 RVA: 0x00004B20 File Offset: 0x00002D20
         private void MenuAction_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
             // Any key closes the menu, so typed characters go on to the password buffer.
             MenuAction.Close();
         }
 
-        // Token: 0x06000047 RID: 71 RVA: 0x00004B30 File Offset: 0x00002D30
         private void BtnBackIm_Click(object sender, EventArgs e)
         {
             pboxIM.Focus();
@@ -308,7 +274,6 @@ namespace ScreenBlur
             DialogVisible = false;
         }
 
-        // Token: 0x06000048 RID: 72 RVA: 0x00004C38 File Offset: 0x00002E38
         private void BtnBackImFit_Click(object sender, EventArgs e)
         {
             pboxIM.Focus();
@@ -342,7 +307,6 @@ namespace ScreenBlur
             UpBackLayout();
         }
 
-        // Token: 0x06000049 RID: 73 RVA: 0x00004CCC File Offset: 0x00002ECC
         private void BtnBackColor_Click(object sender, EventArgs e)
         {
             pboxIM.Focus();
@@ -363,7 +327,6 @@ namespace ScreenBlur
             DialogVisible = false;
         }
 
-        // Token: 0x0600004A RID: 74 RVA: 0x00004D60 File Offset: 0x00002F60
         private void LabSwap_Click(object sender, EventArgs e)
         {
             pboxIM.Focus();
@@ -377,7 +340,6 @@ namespace ScreenBlur
             SetBtnBg(btnFrontColor, Program.Set.FrontColor);
         }
 
-        // Token: 0x0600004B RID: 75 RVA: 0x00004DC8 File Offset: 0x00002FC8
         private void BtnFrontIm_Click(object sender, EventArgs e)
         {
             pboxIM.Focus();
@@ -424,7 +386,6 @@ namespace ScreenBlur
             DialogVisible = false;
         }
 
-        // Token: 0x0600004C RID: 76 RVA: 0x00004ECC File Offset: 0x000030CC
         private void BtnFrontImFit_Click(object sender, EventArgs e)
         {
             pboxIM.Focus();
@@ -446,7 +407,6 @@ namespace ScreenBlur
             UpFrontLayout();
         }
 
-        // Token: 0x0600004D RID: 77 RVA: 0x00004F34 File Offset: 0x00003134
         private void BtnFrontColor_Click(object sender, EventArgs e)
         {
             pboxIM.Focus();
@@ -466,7 +426,6 @@ namespace ScreenBlur
             DialogVisible = false;
         }
 
-        // Token: 0x0600004F RID: 79 RVA: 0x00005044 File Offset: 0x00003244
         private void TbOpacity_ValueChanged(object sender, EventArgs e)
         {
             // Only slider moves made by the user are saved. The constructor sets Value while the
@@ -481,7 +440,6 @@ namespace ScreenBlur
             Opacity = Program.Set.Opacity / 100.0;
         }
 
-        // Token: 0x06000052 RID: 82 RVA: 0x000056EC File Offset: 0x000038EC
         private void Swipe_MouseDown(object sender, MouseEventArgs e)
         {
             int swipe = Program.Set.UnlockOnSwipeLength;
@@ -535,7 +493,6 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x06000055 RID: 85 RVA: 0x000057FE File Offset: 0x000039FE
         private void Swipe_MouseUp(object sender, MouseEventArgs e)
         {
             if (MouseSwipeRect == Rectangle.Empty)
@@ -593,55 +550,38 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x0400009E RID: 158
         private IContainer components;
 
-        // Token: 0x0400009F RID: 159
         private Timer timerMouseMove;
 
-        // Token: 0x040000A0 RID: 160
         private Timer timerUnlock;
 
-        // Token: 0x040000A1 RID: 161
         public Timer timerCont;
 
-        // Token: 0x040000A2 RID: 162
         public Timer timerUpdate;
 
-        // Token: 0x040000A3 RID: 163
         private Button btnUser;
 
-        // Token: 0x040000A4 RID: 164
         private PictureBox pboxIM;
 
-        // Token: 0x040000A5 RID: 165
         private Button btnBackColor;
 
-        // Token: 0x040000A6 RID: 166
         private Button btnBackIm;
 
-        // Token: 0x040000A7 RID: 167
         private Button btnBackImFit;
 
-        // Token: 0x040000A8 RID: 168
         private TableLayoutPanel tableBlur;
 
-        // Token: 0x040000A9 RID: 169
         private Button btnFrontColor;
 
-        // Token: 0x040000AA RID: 170
         private Button btnFrontImFit;
 
-        // Token: 0x040000AB RID: 171
         private Button btnFrontIm;
 
-        // Token: 0x040000AC RID: 172
         private TrackBar tbOpacity;
 
-        // Token: 0x040000AD RID: 173
         private Label labSwap;
 
-        // Token: 0x040000AE RID: 174
         private Panel panBlur;
 
         protected override void Dispose(bool disposing)
@@ -939,7 +879,6 @@ namespace ScreenBlur
             PerformLayout();
         }
 
-        // Token: 0x06000061 RID: 97 RVA: 0x00005D5C File Offset: 0x00003F5C
         private void FormBlur_Shown(object sender, EventArgs ev)
         {
             pboxIM.Focus();
@@ -1005,7 +944,6 @@ namespace ScreenBlur
             pboxIM.Focus();
         }
 
-        // Token: 0x06000062 RID: 98 RVA: 0x00005F74 File Offset: 0x00004174
         private void FormBlur_Deactivate(object sender, EventArgs e)
         {
             if (!Locked)
@@ -1017,7 +955,6 @@ namespace ScreenBlur
             Activation();
         }
 
-        // Token: 0x06000063 RID: 99 RVA: 0x00005F90 File Offset: 0x00004190
         private void FormBlur_KeyPress(object sender, KeyPressEventArgs e)
         {
             // The Caps Lock notice ends with Str.NL, and that ending marks it as already shown, so
@@ -1056,7 +993,6 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x06000064 RID: 100 RVA: 0x00006066 File Offset: 0x00004266
         private void FormBlur_FormClosing(object sender, FormClosingEventArgs e)
         {
             ShowCursor(true);
@@ -1080,7 +1016,6 @@ namespace ScreenBlur
             e.Cancel = true;
         }
 
-        // Token: 0x06000065 RID: 101 RVA: 0x000060A0 File Offset: 0x000042A0
         private void TimerUpdate_Tick(object sender, EventArgs e)
         {
             try
@@ -1101,7 +1036,6 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x06000066 RID: 102 RVA: 0x00006108 File Offset: 0x00004308
         private void TimerCont_Tick(object sender, EventArgs e)
         {
             var idleTime = Env.IdleTime;
@@ -1260,13 +1194,11 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x06000067 RID: 103 RVA: 0x0000644C File Offset: 0x0000464C
         private void TimerMouseMove_Tick(object sender, EventArgs e)
         {
             MoveMouse();
         }
 
-        // Token: 0x06000068 RID: 104 RVA: 0x00006454 File Offset: 0x00004654
         private void TimerUnlock_Tick(object sender, EventArgs e)
         {
             // The menus are only torn down while both are closed. If a menu is still open, the
@@ -1286,7 +1218,6 @@ namespace ScreenBlur
             pboxIM.ContextMenuStrip = ContextMenuStrip = null;
         }
 
-        // Token: 0x06000069 RID: 105 RVA: 0x000064B0 File Offset: 0x000046B0
         private string[] GetAutoUnlockSpans()
         {
             var list = new List<string>();
@@ -1311,7 +1242,6 @@ namespace ScreenBlur
             return list.ToArray();
         }
 
-        // Token: 0x0600006A RID: 106 RVA: 0x00006530 File Offset: 0x00004730
         private void UpFrontLayout()
         {
             switch (Program.Set.FrontLayout)
@@ -1333,7 +1263,6 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x0600006B RID: 107 RVA: 0x000065A0 File Offset: 0x000047A0
         private void UpFrontIm(bool update)
         {
             if (Str.NotEmpty(Program.Set.SelectedFrontIm))
@@ -1346,7 +1275,6 @@ namespace ScreenBlur
             pboxIM.Image = null;
         }
 
-        // Token: 0x0600006C RID: 108 RVA: 0x000065D4 File Offset: 0x000047D4
         public void SetFrontIm(string imPath)
         {
             try
@@ -1366,7 +1294,6 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x0600006D RID: 109 RVA: 0x0000663C File Offset: 0x0000483C
         private void UpBackLayout()
         {
             switch (Program.Set.BackLayout)
@@ -1391,7 +1318,6 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x0600006E RID: 110 RVA: 0x000066AC File Offset: 0x000048AC
         private void UpBackIm(bool update)
         {
             if (Str.NotEmpty(Program.Set.SelectedBackIm))
@@ -1405,7 +1331,6 @@ namespace ScreenBlur
             BackgroundImage = null;
         }
 
-        // Token: 0x0600006F RID: 111 RVA: 0x000066E4 File Offset: 0x000048E4
         private void SetBtnBg(Button b, Color c)
         {
             // Setting text colour equal to back colour hides the "..." and leaves a plain swatch.
@@ -1414,7 +1339,6 @@ namespace ScreenBlur
             b.FlatAppearance.MouseDownBackColor = (b.FlatAppearance.MouseOverBackColor = c);
         }
 
-        // Token: 0x06000070 RID: 112 RVA: 0x00006714 File Offset: 0x00004914
         private void UpdateLocations()
         {
             Rectangle virtualScreen = SystemInformation.VirtualScreen;
@@ -1438,7 +1362,6 @@ namespace ScreenBlur
             panBlur.Location = new Point(workingArea.X + 12, workingArea.Height / 3);
         }
 
-        // Token: 0x06000071 RID: 113 RVA: 0x00006794 File Offset: 0x00004994
         private void MoveMouse()
         {
             if (btnUser.Visible)
@@ -1471,7 +1394,6 @@ namespace ScreenBlur
             Mouse.MoveToPosition(p.X + 5, p.Y + 5);
         }
 
-        // Token: 0x06000072 RID: 114 RVA: 0x00006872 File Offset: 0x00004A72
         private void Activation()
         {
             // Focus is forced back only when no form of this application is active. The mouse
@@ -1482,7 +1404,6 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x06000073 RID: 115 RVA: 0x00006890 File Offset: 0x00004A90
         private bool DoActivate()
         {
             // No focus is taken while the user is idle, while a dialog is open, or when the
@@ -1510,7 +1431,6 @@ namespace ScreenBlur
             return true;
         }
 
-        // Token: 0x06000074 RID: 116 RVA: 0x000068F2 File Offset: 0x00004AF2
         public void CloseNow()
         {
             // Locked must be cleared before Close, or FormBlur_FormClosing cancels the close. The
@@ -1520,14 +1440,12 @@ namespace ScreenBlur
             Close();
         }
 
-        // Token: 0x06000075 RID: 117 RVA: 0x0000690C File Offset: 0x00004B0C
         public void SetUnlockSpan(TimeSpan unlockSpan)
         {
             UnlockSpan = unlockSpan;
             AutoUnlock = true;
         }
 
-        // Token: 0x06000076 RID: 118 RVA: 0x00006924 File Offset: 0x00004B24
         private void ShowCursor(bool alsoWhenNotMoving)
         {
             // This is a 9×9 box centred on the last sampled position. Moves of up to 4 px over the
@@ -1553,103 +1471,86 @@ namespace ScreenBlur
             }
         }
 
-        // Token: 0x06000077 RID: 119 RVA: 0x00006985 File Offset: 0x00004B85
         private void PboxIM_MouseMove(object sender, MouseEventArgs e)
         {
             ShowCursor(false);
         }
 
-        // Token: 0x06000078 RID: 120 RVA: 0x00006991 File Offset: 0x00004B91
         private void BtnUser_MouseEnter(object sender, EventArgs e)
         {
             btnUser.FlatAppearance.BorderColor = Color.White;
         }
 
-        // Token: 0x06000079 RID: 121 RVA: 0x000069A8 File Offset: 0x00004BA8
         private void BtnUser_MouseLeave(object sender, EventArgs e)
         {
             btnUser.FlatAppearance.BorderColor = Color.Gray;
         }
 
-        // Token: 0x0600007A RID: 122 RVA: 0x000069BF File Offset: 0x00004BBF
         private void BtnBackIm_MouseEnter(object sender, EventArgs e)
         {
             btnBackIm.FlatAppearance.BorderColor = Color.White;
         }
 
-        // Token: 0x0600007B RID: 123 RVA: 0x000069D6 File Offset: 0x00004BD6
         private void BtnBackIm_MouseLeave(object sender, EventArgs e)
         {
             btnBackIm.FlatAppearance.BorderColor = Color.Gray;
         }
 
-        // Token: 0x0600007C RID: 124 RVA: 0x000069ED File Offset: 0x00004BED
         private void BtnBackImFit_MouseEnter(object sender, EventArgs e)
         {
             btnBackImFit.FlatAppearance.BorderColor = Color.White;
         }
 
-        // Token: 0x0600007D RID: 125 RVA: 0x00006A04 File Offset: 0x00004C04
         private void BtnBackImFit_MouseLeave(object sender, EventArgs e)
         {
             btnBackImFit.FlatAppearance.BorderColor = Color.Gray;
         }
 
-        // Token: 0x0600007E RID: 126 RVA: 0x00006A1B File Offset: 0x00004C1B
         private void BtnBackColor_MouseEnter(object sender, EventArgs e)
         {
             btnBackColor.FlatAppearance.BorderColor = Color.White;
         }
 
-        // Token: 0x0600007F RID: 127 RVA: 0x00006A32 File Offset: 0x00004C32
         private void BtnBackColor_MouseLeave(object sender, EventArgs e)
         {
             btnBackColor.FlatAppearance.BorderColor = Color.Gray;
         }
 
-        // Token: 0x06000080 RID: 128 RVA: 0x00006A49 File Offset: 0x00004C49
         private void LabSwap_MouseEnter(object sender, EventArgs e)
         {
             labSwap.ForeColor = Color.White;
         }
 
-        // Token: 0x06000081 RID: 129 RVA: 0x00006A56 File Offset: 0x00004C56
         private void LabSwap_MouseLeave(object sender, EventArgs e)
         {
             labSwap.ForeColor = Color.Gray;
         }
 
-        // Token: 0x06000082 RID: 130 RVA: 0x00006A63 File Offset: 0x00004C63
         private void BtnFrontIm_MouseEnter(object sender, EventArgs e)
         {
             btnFrontIm.FlatAppearance.BorderColor = Color.White;
         }
 
-        // Token: 0x06000083 RID: 131 RVA: 0x00006A7A File Offset: 0x00004C7A
         private void BtnFrontIm_MouseLeave(object sender, EventArgs e)
         {
             btnFrontIm.FlatAppearance.BorderColor = Color.Gray;
         }
 
-        // Token: 0x06000084 RID: 132 RVA: 0x00006A91 File Offset: 0x00004C91
         private void BtnFrontImFit_MouseEnter(object sender, EventArgs e)
         {
             btnFrontImFit.FlatAppearance.BorderColor = Color.White;
         }
 
-        // Token: 0x06000085 RID: 133 RVA: 0x00006AA8 File Offset: 0x00004CA8
         private void BtnFrontImFit_MouseLeave(object sender, EventArgs e)
         {
             btnFrontImFit.FlatAppearance.BorderColor = Color.Gray;
         }
 
-        // Token: 0x06000086 RID: 134 RVA: 0x00006ABF File Offset: 0x00004CBF
         private void BtnFrontColor_MouseEnter(object sender, EventArgs e)
         {
             btnFrontColor.FlatAppearance.BorderColor = Color.White;
         }
 
-        // Token: 0x06000087 RID: 135 RVA: 0x00006AD6 File Offset: 0x00004CD6
         private void BtnFrontColor_MouseLeave(object sender, EventArgs e)
         {
             btnFrontColor.FlatAppearance.BorderColor = Color.Gray;
