@@ -23,7 +23,7 @@ namespace Tests
                 typeof(Program).GetMethod("ipc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)));
             try
             {
-                Fixture.Call(typeof(Program), null, "no");
+                Fixture.Call(typeof(Program), null, "otherInstanceRuns");
                 Assert.True(Fixture.Pump(() => Forms.IsOpen(typeof(FormSet)), 10000));
             }
             finally

@@ -91,11 +91,11 @@ namespace ScreenBlur
             PREVIEW = Trans.Get("Locked in preview mode") + Str.NL + Trans.Get("Click here to unlock");
             Reason = reason;
             Preview = Reason == LockReason.preview;
-            var mouseLeft = !Preview;
+            var canHideUserButton = !Preview;
             // The user button can be hidden only outside preview and under the licence/OS
             // condition. It also needs the HideUserButton.txt marker file.
-            mouseLeft = mouseLeft && (Sett.Licensed || Program.Set.DisableLockOnUse && OS.OSVersion >= OS.Version.Seven);
-            HideUserButton = mouseLeft && File.Exists(Sett.File("HideUserButton.txt", false));
+            canHideUserButton = canHideUserButton && (Sett.Licensed || Program.Set.DisableLockOnUse && OS.OSVersion >= OS.Version.Seven);
+            HideUserButton = canHideUserButton && File.Exists(Sett.File("HideUserButton.txt", false));
             btnUser.Visible = !HideUserButton;
             if (Preview && !HideUserButton)
             {
@@ -116,8 +116,8 @@ namespace ScreenBlur
                 // and every index is shifted by 2. Subtracting 2 maps them back to 0..3. Example:
                 // Restart at index 5 gives 3. The submenu (0) and the separator (1) give -2 and -1
                 // and match no case.
-                var num = MenuAction.Items.Count > 4 ? index - 2 : index;
-                switch (num)
+                var actionIndex = MenuAction.Items.Count > 4 ? index - 2 : index;
+                switch (actionIndex)
                 {
                     case 0:
                         Program.Log.SystemSleepRequested();
@@ -248,13 +248,13 @@ namespace ScreenBlur
                             }
                             else
                             {
-                                string text = Program.BgImPath + openFileDialog.SafeFileName;
+                                string copyPath = Program.BgImPath + openFileDialog.SafeFileName;
                                 // A file chosen from outside the image folder is copied in.
                                 // File.Copy throws if that name already exists there, and the
                                 // catch below handles it.
-                                if (openFileDialog.FileName != text)
+                                if (openFileDialog.FileName != copyPath)
                                 {
-                                    File.Copy(openFileDialog.FileName, text);
+                                    File.Copy(openFileDialog.FileName, copyPath);
                                 }
 
                                 Program.Set.SelectedBackIm = openFileDialog.SafeFileName;
@@ -366,10 +366,10 @@ namespace ScreenBlur
                         }
                         else if (File.Exists(openFileDialog.FileName))
                         {
-                            string text = Program.FrontImPath + openFileDialog.SafeFileName;
-                            if (openFileDialog.FileName != text)
+                            string copyPath = Program.FrontImPath + openFileDialog.SafeFileName;
+                            if (openFileDialog.FileName != copyPath)
                             {
-                                File.Copy(openFileDialog.FileName, text);
+                                File.Copy(openFileDialog.FileName, copyPath);
                             }
 
                             Program.Set.SelectedFrontIm = openFileDialog.SafeFileName;
@@ -1060,11 +1060,11 @@ namespace ScreenBlur
                 return;
             }
 
-            TimeSpan timeSpan = DateTime.Now - LockTime;
+            TimeSpan elapsed = DateTime.Now - LockTime;
             // Seconds is only the 0..59 part of the elapsed time, so this re-activates about every
             // 10 s. Ticks are not exact, so a tenth second can be missed or hit twice. Nothing is
             // forced while a dialog is open, so the dialog stays in front.
-            if (timeSpan.Seconds % 10 == 0 && !DialogVisible)
+            if (elapsed.Seconds % 10 == 0 && !DialogVisible)
             {
                 Activate();
             }
@@ -1113,16 +1113,16 @@ namespace ScreenBlur
             if (AutoUnlock)
             {
                 // Elapsed time counts from LockTime, the moment the form was built.
-                if (UnlockSpan > timeSpan)
+                if (UnlockSpan > elapsed)
                 {
                     // ExtraSpan (1 min 1 s) is added to the remaining time, so the countdown never
                     // shows zero minutes before the close. Example: a 30 min span with 10 min
                     // elapsed shows "21 minutes".
-                    TimeSpan timeSpan2 = UnlockSpan + ExtraSpan - timeSpan;
-                    var days = timeSpan2.Days;
-                    var hours = timeSpan2.Hours;
-                    var minutes = timeSpan2.Minutes;
-                    var seconds = timeSpan2.Seconds;
+                    TimeSpan remaining = UnlockSpan + ExtraSpan - elapsed;
+                    var days = remaining.Days;
+                    var hours = remaining.Hours;
+                    var minutes = remaining.Minutes;
+                    var seconds = remaining.Seconds;
                     text = text + Str.NL + Trans.Get("Unlocks in") + " ";
                     if (days > 0 || hours > 0 || minutes > 0)
                     {
@@ -1227,13 +1227,13 @@ namespace ScreenBlur
                 {
                     while (!streamReader.EndOfStream)
                     {
-                        int num;
-                        if (int.TryParse(streamReader.ReadLine().Trim(), out num) && num > 0)
+                        int minutes;
+                        if (int.TryParse(streamReader.ReadLine().Trim(), out minutes) && minutes > 0)
                         {
                             // Lines that are not numbers, or are zero or less, are skipped. Values
                             // are minutes and are capped at 32767, which shows as "22 days +
                             // 18:07".
-                            list.Add((num > 32767 ? 32767 : num).ToString());
+                            list.Add((minutes > 32767 ? 32767 : minutes).ToString());
                         }
                     }
                 }

@@ -49,18 +49,18 @@ if (btnUser.Visible = PerUserData)
    {
    btnUser.Text = Trans.Get("User") + Str.ArrowDown;
 
-   if (Folders.GetDirs(AppPath, out List<string> tmp,
+   if (Folders.GetDirs(AppPath, out List<string> dirs,
        out int c, false,
        "Data (*") && c > 0)
       {
       for (int i = 0;i < c;i++)
 
-        if (Folders.GetFiles(tmp[i] + Str.DS + "Logs", ".dat",
+        if (Folders.GetFiles(dirs[i] + Str.DS + "Logs", ".dat",
             out _, out int cfiles, false))
 
            if (cfiles > 0)
              {
-             string s = Paths.GetName(tmp[i]);
+             string s = Paths.GetName(dirs[i]);
 
              // This strips the 6-character "Data (" prefix and the closing ")". For example, "Data
              // (42)" becomes "42".
@@ -227,7 +227,7 @@ if (LogIndex > -1)
 
 bool ReadLog(int index)
 {
-   int GetInt(char cq) => (int)cq - 48;
+   int GetInt(char digit) => (int)digit - 48;
 
    bool read = false;
    
@@ -255,7 +255,7 @@ bool ReadLog(int index)
    if (r.BaseStream.Length > 0)
       {
       DateTime date;
-      var date2 = new DateTime(y, m, d, 0, 0, 0, DateTimeKind.Utc);
+      var fileDate = new DateTime(y, m, d, 0, 0, 0, DateTimeKind.Utc);
       long len = r.BaseStream.Length;
 
       while (r.BaseStream.Position < len)
@@ -272,7 +272,7 @@ bool ReadLog(int index)
           row = gridLogs.Rows[gridLogs.Rows.Add()];
           // Times are converted to local time for display, so a row can show a different day than
           // the file name.
-          date = date2.AddMinutes(minutes).ToLocalTime();
+          date = fileDate.AddMinutes(minutes).ToLocalTime();
           row.Cells[0].Value = date.ToLongDateString()
                               + " - "
                               + date.ToShortTimeString();
@@ -283,13 +283,13 @@ bool ReadLog(int index)
                + " - ";
              // A nonzero length byte is the text length itself. A zero byte means a UInt16 length
              // follows, for texts over 255 bytes.
-             byte i = r.ReadByte();
-             int len2 = i;
-             if (i == 0)
-                len2 = r.ReadUInt16();
+             byte lengthByte = r.ReadByte();
+             int textLen = lengthByte;
+             if (lengthByte == 0)
+                textLen = r.ReadUInt16();
         
              row.Cells[1].Value = s + Str.Decrypt(
-                   r.ReadBytes(len2));
+                   r.ReadBytes(textLen));
              }
           else
              row.Cells[1].Value = Program.Log.Get(r.ReadByte(), row);
@@ -389,12 +389,12 @@ if (PerUserData && menu != null)
    }
 
 if (Folders.GetFiles(LogsPath, ".dat",
-    out List<string> tmp, out LogsCount, false)
+    out List<string> files, out LogsCount, false)
     && LogsCount > 0)
    {
    for (int i = 0;i < LogsCount;i++)
 
-       Logs.Add(Paths.GetNameWithoutExt(tmp[i]));
+       Logs.Add(Paths.GetNameWithoutExt(files[i]));
         
    // Date-coded names sort oldest first, so the last index opens the newest log.
    Logs.Sort(new Compare.StringAscendingComparer());

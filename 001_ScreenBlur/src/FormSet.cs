@@ -21,7 +21,7 @@ namespace ScreenBlur {
     /// </summary>
     protected override CreateParams CreateParams { [System.Security.Permissions.SecurityPermissionAttribute(System.Security.Permissions.SecurityAction.LinkDemand, Flags = System.Security.Permissions.SecurityPermissionFlag.UnmanagedCode)] get { var r = base.CreateParams; r.ExStyle |= Win32.WS_EX_COMPOSITED; return r; } }
 
-    #region A
+    #region Init
 
     /// <summary>
     /// Minutes shown in the usage cell before the current edit began.
@@ -96,7 +96,7 @@ namespace ScreenBlur {
 
       #endregion
 
-      #region OnUse
+      #region OnIdle
 
       Interface.MenuX.Init(ref MenuOnIdle, this, () => {
         string w = Translate.Trans.Get("When idle for"),
@@ -329,12 +329,12 @@ namespace ScreenBlur {
         if (e.KeyCode == Keys.Escape) { StopSetHotkey(); return; }
         Keys key = (e.KeyCode & Keys.KeyCode);
         if (key == Keys.ControlKey || key == Keys.ShiftKey || key == Keys.Menu) { return; }
-        bool x = (e.Modifiers & Keys.Control) == Keys.Control,
+        bool ctrl = (e.Modifiers & Keys.Control) == Keys.Control,
           shift = (e.Modifiers & Keys.Shift) == Keys.Shift,
           alt = (e.Modifiers & Keys.Alt) == Keys.Alt;
-        if ((x | shift | alt) && key != 0 && key != Keys.LWin && key != Keys.RWin) {
+        if ((ctrl | shift | alt) && key != 0 && key != Keys.LWin && key != Keys.RWin) {
           // Capture ends even when Register fails, so the cell always gets its status text back.
-          if (Program.HK.Register(hk, x, shift, alt, false, key) && hk < 2) { Program.UpTrayIcon(); }
+          if (Program.HK.Register(hk, ctrl, shift, alt, false, key) && hk < 2) { Program.UpTrayIcon(); }
           StopSetHotkey();
         }
       }

@@ -76,7 +76,7 @@ namespace ScreenBlur {
 
             #endregion
 
-            List<Hotkey> Keyboard = new List<Hotkey>() {
+            List<Hotkey> blockedKeys = new List<Hotkey>() {
                 new Hotkey(0) { KeyCode = Keys.LaunchApplication1 },
                 new Hotkey(0) { KeyCode = Keys.LaunchApplication2 },
                 new Hotkey(0) { KeyCode = Keys.LaunchMail },
@@ -95,14 +95,14 @@ namespace ScreenBlur {
             };
             // Page Up and Page Down are blocked only when they are not swapped.
             if (!Program.SwapPageKeys)
-            { Keyboard.AddRange(new List<Hotkey>() {
+            { blockedKeys.AddRange(new List<Hotkey>() {
                 new Hotkey(0) { KeyCode = Keys.Prior },
                 new Hotkey(0) { KeyCode = Keys.Next },
             }); }
             // Media and volume keys are blocked whenever muting is on, or when AllowMediaKeys.txt
             // is missing.
             if (Program.Set.MuteSound || Files.Missing(Sett.File("AllowMediaKeys.txt", false, false)))
-            { Keyboard.AddRange(new List<Hotkey>() {
+            { blockedKeys.AddRange(new List<Hotkey>() {
                 new Hotkey(0) { KeyCode = Keys.VolumeMute },
                 new Hotkey(0) { KeyCode = Keys.VolumeUp },
                 new Hotkey(0) { KeyCode = Keys.VolumeDown },
@@ -113,7 +113,7 @@ namespace ScreenBlur {
             }); }
             // Every key registered here is unregistered after the form closes, using the same
             // list.
-            foreach (Hotkey h in Keyboard)
+            foreach (Hotkey h in blockedKeys)
             { h.Register(); }
 
             #region Lock
@@ -194,7 +194,7 @@ namespace ScreenBlur {
 
             Sett.StopUpdate = false;
             Locked = false;
-            foreach (Hotkey h in Keyboard)
+            foreach (Hotkey h in blockedKeys)
             { h.Unregister(); }
             // The flag passed is true only for scheduled (use) locks.
             Program.ResetWait(r == LockReason.use);

@@ -74,7 +74,7 @@ namespace ScreenBlur
 
             Args = args;
 
-            Sett.Run(Resources.lock64, run, no, rem, up, trial);
+            Sett.Run(Resources.lock64, run, otherInstanceRuns, removeEvents, cleanUp, trial);
         }
 
         static void run()
@@ -215,7 +215,7 @@ namespace ScreenBlur
             Application.Run();
         }
 
-        static void rem()
+        static void removeEvents()
         {
             SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
             SystemEvents.PowerModeChanged -= SystemEvents_PowerModeChanged;
@@ -223,7 +223,7 @@ namespace ScreenBlur
             SystemEvents.SessionEnding -= SystemEvents_SessionEnding;
         }
 
-        static void up()
+        static void cleanUp()
         {
             Log.ApplicationExit();
             Set.Dispose();
@@ -245,7 +245,7 @@ namespace ScreenBlur
         /// Runs when another instance already runs: the command-line request is passed to it and
         /// nothing is done here.
         /// </summary>
-        static void no()
+        static void otherInstanceRuns()
         {
             if (GotLockArgs)
             {
@@ -1372,15 +1372,15 @@ namespace ScreenBlur
 
         internal static void ShowSettingsDelayed()
         {
-            Timer timerLock = new Timer();
+            Timer timerSettings = new Timer();
 
-            timerLock.Tick += (sender, e) =>
+            timerSettings.Tick += (sender, e) =>
             {
-                timerLock.Enabled = false;
+                timerSettings.Enabled = false;
                 ShowSettings();
             };
 
-            timerLock.Enabled = true;
+            timerSettings.Enabled = true;
         }
 
         internal static Boolean WriteLockFile(DateTime unlock)

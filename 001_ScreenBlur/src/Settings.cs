@@ -248,18 +248,18 @@ namespace ScreenBlur
                         Program.HK = new HotkeyManager( true, new string[] { "Quick", "Lock", "Black", "Monitor", "Sleep", "Wait", "Set", "Exp" } );
 
                         // A length byte comes first, giving how many bytes of hotkey bits follow.
-                        var bits2 = new BitArray( br.ReadBytes( br.ReadByte() ) );
+                        var hotkeyBits = new BitArray( br.ReadBytes( br.ReadByte() ) );
                         // j moves by a variable amount. Each hotkey uses one "set" bit, plus four
                         // modifier bits only when it is set, so later hotkeys depend on earlier
                         // ones. Each set hotkey also reads one key-code byte from the stream, in
                         // hotkey order.
                         for ( int i = 0, j = 0; i < Program.HK.Count; i++ )
-                            if ( bits2[ j++ ] ) // HotkeySet
+                            if ( hotkeyBits[ j++ ] ) // HotkeySet
                             {
-                                Program.HK.Hotkeys[ i ].Ctrl = bits2[ j++ ];
-                                Program.HK.Hotkeys[ i ].Shift = bits2[ j++ ];
-                                Program.HK.Hotkeys[ i ].Alt = bits2[ j++ ];
-                                Program.HK.Hotkeys[ i ].Win = bits2[ j++ ];
+                                Program.HK.Hotkeys[ i ].Ctrl = hotkeyBits[ j++ ];
+                                Program.HK.Hotkeys[ i ].Shift = hotkeyBits[ j++ ];
+                                Program.HK.Hotkeys[ i ].Alt = hotkeyBits[ j++ ];
+                                Program.HK.Hotkeys[ i ].Win = hotkeyBits[ j++ ];
                                 Program.HK.Hotkeys[ i ].KeyCode = (Keys)br.ReadByte();
                             }
                         // The settings are saved again only after the hotkeys are saved, so the

@@ -328,7 +328,7 @@ namespace ScreenBlur
 			int hour = now.Hour;
 			int min = now.Minute;
 
-			bool Sp(string line)
+			bool ParseLine(string line)
 			{
 				if (Str.SplitTrim(line, out List<string> sp, "=") && int.TryParse(sp[1], out int num))
 				{
@@ -367,16 +367,16 @@ namespace ScreenBlur
 			}
 
 
-			if (Files.ReadLines(textFilePath, out bool not, out string[] lines, out int linesCount))
+			if (Files.ReadLines(textFilePath, out bool notFound, out string[] lines, out int linesCount))
 			{
 				if (linesCount == 0)
 					return now;
 
 				for (int i = 0; i < linesCount; i++) // Parse lines.
-					if (!Sp(lines[i]))
+					if (!ParseLine(lines[i]))
 						return now;
 			}
-			else if (!not) // Read with errors.
+			else if (!notFound) // Read with errors.
 			{
 				return DateTime.MaxValue; // Something is wrong with the file, do not remove password.
 			}

@@ -129,15 +129,16 @@ namespace IDS
 
         /// <summary>
         /// Runs the program once a user: the first instance runs, a later one hands its request
-        /// to the first (no) and ends. rem and up run as the program ends.
+        /// to the first (otherInstanceRuns) and ends. removeEvents and cleanUp run as the program
+        /// ends.
         /// </summary>
-        public static void Run(Icon icon, Action run, Action no, Action rem, Action up, Action trial)
+        public static void Run(Icon icon, Action run, Action otherInstanceRuns, Action removeEvents, Action cleanUp, Action trial)
         {
             AppIcon = icon;
             String pidFile = DataPathGlobal + "Running (" + UserID + ").pid";
             if (OtherInstance(pidFile))
             {
-                no();
+                otherInstanceRuns();
                 return;
             }
             System.IO.File.WriteAllText(pidFile, Process.GetCurrentProcess().Id.ToString());
@@ -148,8 +149,8 @@ namespace IDS
             }
             finally
             {
-                rem();
-                up();
+                removeEvents();
+                cleanUp();
                 IPC.Stop();
                 UI.DisposeNIcon();
                 try
