@@ -313,14 +313,13 @@ namespace ScreenBlur
             DialogVisible = true;
             using (var colorDialog = new ColorDialog())
             {
-                colorDialog.AnyColor = (colorDialog.SolidColorOnly = (colorDialog.FullOpen = true));
+                colorDialog.AnyColor = colorDialog.SolidColorOnly = colorDialog.FullOpen = true;
                 colorDialog.Color = Program.Set.BackColor;
                 if (colorDialog.ShowDialog() == DialogResult.OK)
                 {
                     Program.Set.BackColor = colorDialog.Color;
-                    var backColor = Program.Set.BackColor;
-                    BackColor = backColor;
-                    SetBtnBg(btnBackColor, backColor);
+                    BackColor = Program.Set.BackColor;
+                    SetBtnBg(btnBackColor, Program.Set.BackColor);
                 }
             }
 
@@ -333,9 +332,8 @@ namespace ScreenBlur
             Color backColor = Program.Set.BackColor;
             Program.Set.BackColor = Program.Set.FrontColor;
             Program.Set.FrontColor = backColor;
-            var backColor2 = Program.Set.BackColor;
-            BackColor = backColor2;
-            SetBtnBg(btnBackColor, backColor2);
+            BackColor = Program.Set.BackColor;
+            SetBtnBg(btnBackColor, Program.Set.BackColor);
             UpBackIm(true);
             SetBtnBg(btnFrontColor, Program.Set.FrontColor);
         }
@@ -413,7 +411,7 @@ namespace ScreenBlur
             DialogVisible = true;
             using (var colorDialog = new ColorDialog())
             {
-                colorDialog.AnyColor = (colorDialog.SolidColorOnly = (colorDialog.FullOpen = true));
+                colorDialog.AnyColor = colorDialog.SolidColorOnly = colorDialog.FullOpen = true;
                 colorDialog.Color = Program.Set.FrontColor;
                 if (colorDialog.ShowDialog() == DialogResult.OK)
                 {
@@ -921,7 +919,7 @@ namespace ScreenBlur
                 });
                 MenuAction.ResumeLayout();
                 // Right-clicking anywhere on the overlay opens the schedule menu.
-                pboxIM.ContextMenuStrip = (ContextMenuStrip) (ContextMenuStrip = MenuUnlock);
+                pboxIM.ContextMenuStrip = ContextMenuStrip = MenuUnlock;
                 // The schedule option is offered only until the first tick of timerUnlock after
                 // 5000 ms.
                 timerUnlock.Enabled = true;
@@ -962,8 +960,7 @@ namespace ScreenBlur
             // clears the notice until the next key press.
             if (Control.IsKeyLocked(Keys.Capital) && !btnUser.Text.EndsWith(Str.NL))
             {
-                var button = btnUser;
-                button.Text = button.Text + Str.NLL + CAPS + Str.NL;
+                btnUser.Text += Str.NLL + CAPS + Str.NL;
             }
 
             var length = Pass.Length;
@@ -1335,8 +1332,8 @@ namespace ScreenBlur
         {
             // Setting text colour equal to back colour hides the "..." and leaves a plain swatch.
             // The hover colours match, so hovering does not change it.
-            b.BackColor = (b.ForeColor = c);
-            b.FlatAppearance.MouseDownBackColor = (b.FlatAppearance.MouseOverBackColor = c);
+            b.BackColor = b.ForeColor = c;
+            b.FlatAppearance.MouseDownBackColor = b.FlatAppearance.MouseOverBackColor = c;
         }
 
         private void UpdateLocations()

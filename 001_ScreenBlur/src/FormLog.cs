@@ -341,8 +341,8 @@ using (var sw = Data.SW)
           {
           row = gridLogs.Rows[i];
           sw.WriteLine(
-            (string)row.Cells[0].Value + " - "
-            + (string)row.Cells[1].Value);
+            row.Cells[0].Value + " - "
+            + row.Cells[1].Value);
           }
      
       UI.Say(Try.WriteSW(sw, path, say:false) == false,

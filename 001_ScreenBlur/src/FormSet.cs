@@ -116,14 +116,13 @@ namespace ScreenBlur {
         MenuOnIdle.SetItem(6, @"Not when movies run full-screen (in focus)", !Program.Set.LockOnMovie, true);
         MenuOnIdle.SetItem(7, @"Disable", !Program.Set.LockOnIdle, true);
       }, (sender, e) => {
-        var item = e.ClickedItem;
-        var menu = item as ToolStripMenuItem;
+        var menu = e.ClickedItem as ToolStripMenuItem;
         if (menu != null) {
           // The ids come from the tags passed at the end. 1 to 15 are minutes, 0 is the movie
           // option and -1 is Disable.
           int v = MenuOnIdle.ItemIntID(e);
           if (v == 0) {
-            (item as ToolStripMenuItem).Checked = !(Program.Set.LockOnMovie = !Program.Set.LockOnMovie);
+            menu.Checked = !(Program.Set.LockOnMovie = !Program.Set.LockOnMovie);
             return;
           }
           // Count - 3 leaves out the separator, the movie item and Disable. With 8 items it clears
@@ -131,7 +130,7 @@ namespace ScreenBlur {
           for (int index = 0, max = MenuOnIdle.Items.Count - 3; index < max; index++) {
             (MenuOnIdle.Items[index] as ToolStripMenuItem).Checked = false;
           }
-          (item as ToolStripMenuItem).Checked = true;
+          menu.Checked = true;
           // Choosing a duration unchecks Disable. Choosing Disable (-1) leaves every duration
           // unchecked and turns LockOnIdle off.
           if (v > 0) {
@@ -205,7 +204,7 @@ namespace ScreenBlur {
         Program.Set.WhileLocked = (LockAction)MenuHide.ItemIndex(e);
         MenuHide.UncheckItems(0);
         MenuHide.Item((int)Program.Set.WhileLocked).Checked = true;
-        Interface.CBtn.Set(btnHide, (uint)Program.Set.WhileLocked != 0);
+        Interface.CBtn.Set(btnHide, Program.Set.WhileLocked != 0);
         UpHideText();
       }, "Hide nothing",
          "Minimize windows",

@@ -20,7 +20,7 @@ namespace ScreenBlur {
 
         internal bool Locked;
 
-        private uint SoundVolume = Convert.ToUInt32(0);
+        private uint SoundVolume = 0;
         private bool SoundVolumeMuted;
 
         private Thread ThreadLockSound;
@@ -268,7 +268,7 @@ namespace ScreenBlur {
                         // Before Vista the volume is saved and set to 0; a volume already at 0 is
                         // left alone and not flagged.
                         if ((SoundVolumeMuted = (SoundVolume = Sound.GetVolumeXp()) != 0))
-                        { Sound.SetVolumeXp(Convert.ToUInt32(0)); }
+                        { Sound.SetVolumeXp(0); }
                     } else {
                         MMDeviceEnumerator DevEnum = new MMDeviceEnumerator();
                         MMDevice d = DevEnum.GetDefaultAudioEndpoint(EDataFlow.eRender, ERole.eMultimedia);

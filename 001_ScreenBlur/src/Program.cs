@@ -709,7 +709,7 @@ namespace ScreenBlur
                     Form f = Forms.Get(typeof(FormDim));
                     if (f != null)
                     {
-                        (f as FormDim).Bounds = SystemInformation.VirtualScreen;
+                        f.Bounds = SystemInformation.VirtualScreen;
                     }
                 }
             }
@@ -1007,7 +1007,7 @@ namespace ScreenBlur
 
                     if (Set.DimOnIdleAfter > 0 && idleMilliseconds > Set.DimOnIdleAfter * 1000 && !BlackForm.Visible && !Forms.IsOpen(typeof(FormDim)))
                     {
-                        (new FormDim()).Show();
+                        new FormDim().Show();
                     }
                 }
 
@@ -1633,8 +1633,6 @@ namespace ScreenBlur
             if (onLogin || PassDialogsShowing || !askPass || (!Set.AskPassToQuit && !ProtectLockOnUse ||
             Set.Users.AskAdminPass(Trans.Get("To quit ScreenBlur, your password is required"))))
             {
-                Type fbType = typeof(FormBlur);
-
                 Int32 infiniteLoopPrevention = 0;
                 // Closing a form can open or keep another, so the loop always takes the first open
                 // form and re-reads the count; the cap of 100 passes ends it even if some form
@@ -1642,9 +1640,9 @@ namespace ScreenBlur
                 while (Application.OpenForms.Count > 0 && infiniteLoopPrevention++ < 100)
                 {
                     Form f = Application.OpenForms[0];
-                    if (f.GetType() == fbType)
+                    if (f.GetType() == typeof(FormBlur))
                     {
-                        (f as FormBlur)?.CloseNow();
+                        ((FormBlur)f).CloseNow();
                     }
                     else
                     {

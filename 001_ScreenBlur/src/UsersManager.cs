@@ -199,7 +199,6 @@ namespace ScreenBlur
 
 			// Admin.
 			bool usersWritten = UsersChanged(usersAdded, usersPassChanged, usersRenamed, usersRemoved) && Write(Admin, users);
-			bool usersWriteOk = usersWritten;
 
 			if (usersWritten)
 			{
@@ -231,7 +230,6 @@ namespace ScreenBlur
 
 			// Guests.
 			bool guestsWritten = GuestsChanged(newGuestsLen, newGuests) && WriteGuests(newGuests);
-			bool guestsWritten2 = guestsWritten;
 
 			if (guestsWritten)
 			{
@@ -275,11 +273,11 @@ namespace ScreenBlur
 			Program.PassDialogsShowing = false;
 
 
-			if (usersAdded == 0 && usersPassChanged == 0 && (guestsWritten2 || usersWriteOk))
+			if (usersAdded == 0 && usersPassChanged == 0 && (guestsWritten || usersWritten))
 			{
 				var message = new StringBuilder();
 
-				if (usersWriteOk)
+				if (usersWritten)
 				{
 					if (usersRenamed > 0)
 					{
@@ -299,9 +297,9 @@ namespace ScreenBlur
 					}
 				}
 
-				if (guestsWritten2)
+				if (guestsWritten)
 				{
-					if (usersWriteOk)
+					if (usersWritten)
 						message.AppendLine();
 
 					message.Append(Trans.Get("Guests updated."));
