@@ -1,6 +1,7 @@
 using System;
 using System.Security.Permissions;
 using System.Windows.Forms;
+using IDS;
 
 namespace ScreenBlur
 {
@@ -21,7 +22,7 @@ CreateParams cp = base.CreateParams;
 
     // WS_EX_NOACTIVATE stops the black cover from taking focus away from other windows.
     cp.ExStyle |= 0x08000000   // WS_EX_NOACTIVATE
-               |  0x02000000;  // WS_EX_COMPOSITED
+               |  Win32.WS_EX_COMPOSITED;
 
 return cp;
 }

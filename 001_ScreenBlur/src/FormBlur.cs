@@ -73,7 +73,7 @@ namespace ScreenBlur
                 CreateParams createParams = base.CreateParams;
                 // OR adds one extended-style bit on top of the styles the base class already
                 // chose.
-                createParams.ExStyle |= 33554432;
+                createParams.ExStyle |= Win32.WS_EX_COMPOSITED;
                 return createParams;
             }
         }
@@ -1043,7 +1043,7 @@ namespace ScreenBlur
             if (Preview)
             {
                 // An idle preview closes itself once the idle time passes 65535.
-                if (idleTime > 65535)
+                if (idleTime > ushort.MaxValue)
                 {
                     CloseNow();
                 }
@@ -1230,7 +1230,7 @@ namespace ScreenBlur
                             // Lines that are not numbers, or are zero or less, are skipped. Values
                             // are minutes and are capped at 32767, which shows as "22 days +
                             // 18:07".
-                            list.Add((minutes > 32767 ? 32767 : minutes).ToString());
+                            list.Add((minutes > short.MaxValue ? short.MaxValue : minutes).ToString());
                         }
                     }
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Security.Permissions;
 using System.Windows.Forms;
+using IDS;
 
 namespace ScreenBlur
 {
@@ -18,7 +19,7 @@ get
 CreateParams cp = base.CreateParams;
 
     cp.ExStyle |= 0x08000000   // WS_EX_NOACTIVATE
-               |  0x02000000;  // WS_EX_COMPOSITED
+               |  Win32.WS_EX_COMPOSITED;
 
 return cp;
 }

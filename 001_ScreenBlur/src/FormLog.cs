@@ -227,7 +227,7 @@ if (LogIndex > -1)
 
 bool ReadLog(int index)
 {
-   int GetInt(char digit) => (int)digit - 48;
+   int GetInt(char digit) => digit - '0';
 
    bool read = false;
    

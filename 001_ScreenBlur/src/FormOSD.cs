@@ -17,7 +17,7 @@ namespace ScreenBlur {
    [System.Security.Permissions.SecurityPermissionAttribute( System.Security.Permissions.SecurityAction.LinkDemand, Flags = System.Security.Permissions.SecurityPermissionFlag.UnmanagedCode )]
    get {
     CreateParams cp = base.CreateParams;
-    cp.ExStyle |= 0x02000000 | 0x08000000;
+    cp.ExStyle |= Win32.WS_EX_COMPOSITED | 0x08000000;
     return cp;
    }
   }

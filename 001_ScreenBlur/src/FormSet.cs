@@ -631,7 +631,7 @@ namespace ScreenBlur {
     /// 1275. Text that doesn't parse puts back the value saved in Min.
     /// </summary>
     private void gridUse_CellEndEdit(object sender, DataGridViewCellEventArgs e) {
-      int bmax = 1275, // 255 * 5
+      int bmax = byte.MaxValue * 5,
           onuse = -1;
       string v = gridUse.Rows[e.RowIndex].Cells[1].Value == null ? Str.Empty : gridUse.Rows[e.RowIndex].Cells[1].Value.ToString();
       if (int.TryParse(v, out onuse)) {

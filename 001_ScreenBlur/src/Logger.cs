@@ -104,7 +104,7 @@ namespace ScreenBlur {
                     b = Str.ToBytes(text, out len);
                     // Lengths above 255 are written as a 0 byte plus a UInt16 length; longer than
                     // 65535 makes Convert throw.
-                    if (len > 255) {
+                    if (len > byte.MaxValue) {
                         w.Write(Convert.ToByte(0));
                         w.Write(Convert.ToUInt16(len));
                     }

@@ -595,7 +595,7 @@ namespace ScreenBlur
                     break;
                 }
             }
-            else if (e.KeyChar == 27)
+            else if (e.KeyChar == (char)Keys.Escape)
             {
                 MenuQuick.Close();
             }
@@ -1026,7 +1026,7 @@ namespace ScreenBlur
                 // After a resume, less than 32767 ms idle means the user is back, so the resume
                 // flag is dropped and the post-resume sleep is skipped; the same happens when
                 // DisableAutoSleep.txt exists.
-                if (ms < 32767 || Files.Is(Sett.File("DisableAutoSleep.txt", false)))
+                if (ms < Int16.MaxValue || Files.Is(Sett.File("DisableAutoSleep.txt", false)))
                 {
                     Resumed = false;
                     return;

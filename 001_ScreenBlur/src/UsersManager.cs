@@ -80,9 +80,9 @@ namespace ScreenBlur
 				  + Trans.Get("Name:") + Str.SP + name;
 			}
 
-			if (newUsersLen > 255)
+			if (newUsersLen > byte.MaxValue)
 				return Cancel(oc + Str.NL + Trans.Get("Too many users. Maximum number of users is:") + " 255" + Str.NL
-				  + Trans.Get("Number of users to remove:") + Str.SP + (newUsersLen - 255));
+				  + Trans.Get("Number of users to remove:") + Str.SP + (newUsersLen - byte.MaxValue));
 
 			for (int i = 0; i < newUsersLen; i++)
 			{
