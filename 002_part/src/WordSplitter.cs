@@ -27,13 +27,9 @@ public static class WordSplitter
                 }
                 else if (sb.Length > 0)
                 {
-                    {
-                        yield return sb.ToString();
-                    }
+                    yield return sb.ToString();
 
-                    {
-                        sb = new StringBuilder();
-                    }
+                    sb = new StringBuilder();
 
                     continue;
                 }
@@ -74,11 +70,11 @@ public static class WordSplitter
         // The leading separator yields an empty first part: "\a\b" gives "", "a", "b".
         if (value.StartsWith(Path.DirectorySeparatorChar.ToString()))
         {
-            char target = Path.DirectorySeparatorChar;
+            char separator = Path.DirectorySeparatorChar;
 
             for (int i = 0; i < length; i++)
             {
-                if (Char.IsWhiteSpace(value[i]) || value[i] == target)
+                if (Char.IsWhiteSpace(value[i]) || value[i] == separator)
                 {
                     yield return sb.ToString();
 
