@@ -54,7 +54,7 @@ namespace ScreenBlur
 
         internal static Boolean SwapPageKeys = false;
 
-        static readonly String Exp = VS + DS + "Windows" + DS + "explorer.exe";
+        static readonly String ExplorerPath = VS + DS + "Windows" + DS + "explorer.exe";
         static readonly TimeSpan FiveMinutes = TimeSpan.FromMinutes(5);
         static Int32 UseTime = 0, ScreenCount = 1;
         static Boolean OnLogin = false;
@@ -1419,7 +1419,7 @@ namespace ScreenBlur
                     String path = p.MainModule.FileName;
                     // Explorer windows always close; other programs close only when listed, and
                     // when their list holds titles, only windows with a listed title.
-                    if (path.EndsWith(Exp, Case))
+                    if (path.EndsWith(ExplorerPath, Case))
                     {
                         FormWork.CloseWindow(h);
                     }
@@ -1478,7 +1478,7 @@ namespace ScreenBlur
                     {
                         try
                         {
-                            if (p.MainModule.FileName.EndsWith(Exp, Case))
+                            if (p.MainModule.FileName.EndsWith(ExplorerPath, Case))
                             {
                                 return true;
                             }
@@ -1534,7 +1534,7 @@ namespace ScreenBlur
                         {
                             try
                             {
-                                if (p.MainModule.FileName.EndsWith(Exp, Case))
+                                if (p.MainModule.FileName.EndsWith(ExplorerPath, Case))
                                 {
                                     p.Kill();
                                 }
