@@ -872,12 +872,12 @@ namespace ScreenBlur
                 OnLogin = false;
                 if (GotLockFile)
                 {
-                    using (BinaryReader br = Try.BR(LockFile, out Int32 flag))
+                    using (BinaryReader br = Try.BR(LockFile, out Int32 version))
                     {
-                        // A zero flag means the lock file holds an unlock time, so the lock gets
+                        // Version 0 means the lock file holds an unlock time, so the lock gets
                         // the time still left; a lock file with no data, which is written when
                         // Explorer is closed, shows a restart lock instead.
-                        if (flag == 0)
+                        if (version == 0)
                         {
                             Lock.Show(LockReason.use, DateTime.FromBinary(br.ReadInt64()) - Time.Now);
                         }
@@ -1311,15 +1311,15 @@ namespace ScreenBlur
 
         static Boolean ReadUse()
         {
-            using (BinaryReader br = Try.BR(UseFile, out Int32 flag))
+            using (BinaryReader br = Try.BR(UseFile, out Int32 version))
             {
                 // The saved count is used only when the stored day of the year matches today, so a
                 // file left from an earlier day starts the count at zero.
-                if (flag == 0 ? Time.DayOfYear == br.ReadInt16() : false)
+                if (version == 0 ? Time.DayOfYear == br.ReadInt16() : false)
                 {
                     UseTime = br.ReadByte();
                 }
-                return Try.FileHasData(flag);
+                return Try.FileHasData(version);
             }
         }
 

@@ -1126,11 +1126,11 @@ namespace ScreenBlur
 
 				for (int i = 0; i < length; i++)
 				{
-					if (GetSplits(names[i], out string _, out int id2) && id2 == id)
+					if (GetSplits(names[i], out string _, out int otherID) && otherID == id)
 					{
 						if (++last > 1)
 						{
-							dupID = id2;
+							dupID = otherID;
 							return true;
 						}
 					}
